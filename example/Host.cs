@@ -32,7 +32,9 @@ public static partial class Host
         var w = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0) return;
         if (w[0] == "wait") { Engine.Run(Number(w[1])); return; }
-        var g = w.Length > 1 ? Engine.Walk(w[0] != "show").FirstOrDefault(o => o.name == w[1]) : null;
+        var path = w.Length > 1 ? w[1].Split('/') : new string[1];
+        var g = Engine.Walk(w[0] != "show").FirstOrDefault(o => o.name == path[0]);
+        foreach (var child in path.Skip(1)) g = g?.transform.Find(child)?.gameObject;
         if (g == null) { Console.WriteLine("no object " + (w.Length > 1 ? w[1] : "named")); return; }
         if (w[0] == "show") { Show(g); return; }
         if (g.name == "IAPHelper") { Console.WriteLine("IAPHelper takes messages from the Android side only"); return; }

@@ -12,7 +12,9 @@ public static partial class Host
     {
         Engine.AddScene("SplashScene", SplashScene);
         Engine.AddScene("OpenScene", OpenScene);
-        Engine.AddScene("ThemeScene", Common);
+        Engine.AddScene("ThemeScene", ThemeScene);
+        Engine.AddScene("SettingScene", SettingScene);
+        Engine.AddScene("MapScene", Common);
     }
 
     /// <summary>A new object under parent at local x, y, with the given components.</summary>
@@ -22,6 +24,17 @@ public static partial class Host
         if (parent != null) g.transform.SetParent(parent.transform);
         g.transform.localPosition = new Vector3(x, y);
         return g;
+    }
+
+    static T New<T>(string name, GameObject parent = null, params Type[] components) where T : Component =>
+        Obj(name, parent, 0, 0, components).AddComponent<T>();
+
+    /// <summary>The rate popup of a canvas: the panel, its background and the sale badge on it.</summary>
+    static (GameObject, GameObject, GameObject) RatePanel(GameObject canvas)
+    {
+        var panel = Obj("rattingPanel", canvas);
+        var bg = Obj("rattingBg", panel);
+        return (panel, bg, Obj("rattingSale", bg));
     }
 
     /// <summary>An object showing a blank sprite of w x h pixels.</summary>

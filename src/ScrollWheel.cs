@@ -96,23 +96,25 @@ public class ScrollWheel : EventTrigger
                         IAPHelper.videoType = 1;
 
                         //判断开关
-                        bool isVedeoNormalOpen = IAPHelper.getSDKSwitch("pay_estimate");
-                        bool isVedeoJiliOpen = IAPHelper.getSDKSwitch("incentive_ad_2");
-                        bool hasAdsJiliPackage = IAPHelper.hasAdsJili("free");
-                        bool isAdsPackage = IAPHelper.isAdsPackage();
-                        isVedeoJiliOpen = isVedeoJiliOpen && hasAdsJiliPackage && isAdsPackage;
-                        if (isVedeoJiliOpen && isVedeoNormalOpen) {
-                            GameObject.Find("shopCanvas").SendMessage("showShopPanel1");
-                        }
-                        else if (isVedeoJiliOpen && !isVedeoNormalOpen) {
-                            GameObject.Find("shopCanvas").SendMessage("showShopPanel2");
-                        }
-                        else if (!isVedeoJiliOpen && isVedeoNormalOpen) {
-                            GameObject.Find("shopCanvas").SendMessage("showShopPanel3");
-                        }
-                        else if (!isVedeoJiliOpen && !isVedeoNormalOpen) {
-                            IAPHelper.makeToastShort("即将开放，敬请期待");
-                        }
+                        parentCtrl.GetComponent<ParentConfirm>().showParentConfirm(() => {
+                            bool isVedeoNormalOpen = IAPHelper.getSDKSwitch("pay_estimate");
+                            bool isVedeoJiliOpen = IAPHelper.getSDKSwitch("incentive_ad_2");
+                            bool hasAdsJiliPackage = IAPHelper.hasAdsJili("free");
+                            bool isAdsPackage = IAPHelper.isAdsPackage();
+                            isVedeoJiliOpen = isVedeoJiliOpen && hasAdsJiliPackage && isAdsPackage;
+                            if (isVedeoJiliOpen && isVedeoNormalOpen) {
+                                GameObject.Find("shopCanvas").SendMessage("showShopPanel1");
+                            }
+                            else if (isVedeoJiliOpen && !isVedeoNormalOpen) {
+                                GameObject.Find("shopCanvas").SendMessage("showShopPanel2");
+                            }
+                            else if (!isVedeoJiliOpen && isVedeoNormalOpen) {
+                                GameObject.Find("shopCanvas").SendMessage("showShopPanel3");
+                            }
+                            else if (!isVedeoJiliOpen && !isVedeoNormalOpen) {
+                                IAPHelper.makeToastShort("即将开放，敬请期待");
+                            }
+                        });
                     } else {
                         if (sceneCode == 1) {
                             IAPHelper.youmengTongji("guide_2");
