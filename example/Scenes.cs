@@ -14,7 +14,10 @@ public static partial class Host
         Engine.AddScene("OpenScene", OpenScene);
         Engine.AddScene("ThemeScene", ThemeScene);
         Engine.AddScene("SettingScene", SettingScene);
-        Engine.AddScene("MapScene", Common);
+        Engine.AddScene("MapScene", MapScene);
+        Engine.AddScene("GameScene", Common);
+        Engine.AddScene("DiyScene", Common);
+        AddMapPrefabs();
     }
 
     /// <summary>A new object under parent at local x, y, with the given components.</summary>

@@ -79,9 +79,8 @@ public class MapControl : MonoBehaviour
         {
             GameObject temObj = Instantiate(obj) as GameObject;
             temObj.transform.SetParent(bg.transform);
-            // The world position is set after parenting, so every decoration sits at the world
-            // origin.
-            temObj.transform.position = Vector3.zero;
+            // Each decoration sits at bg's origin.
+            temObj.transform.localPosition = Vector3.zero;
         }
     }
 }

@@ -108,9 +108,9 @@ public class ShopCanvasMap : MonoBehaviour
         seq.Append(popMask.transform.DOScale(0, 0));
         seq.AppendCallback(() =>
         {
-            // The rating prompt appears only when the "showmarket" switch is on and KEY_RATED is
+            // The rating prompt appears only when the "showMarket" switch is on and KEY_RATED is
             // still 0.
-            if(IAPHelper.getSDKSwitch("showmarket") == true && PlayerPrefs.GetInt(KEY_RATED, 0) == 0)
+            if(IAPHelper.getSDKSwitch("showMarket") == true && PlayerPrefs.GetInt(KEY_RATED, 0) == 0)
             {
                 GameObject.Find("RateCanvas").SendMessage("showRatePanel");
             }
@@ -134,7 +134,7 @@ public class ShopCanvasMap : MonoBehaviour
         seq.Append(popMask.transform.DOScale(0, 0));
         seq.AppendCallback(() =>
         {
-            if (IAPHelper.getSDKSwitch("showmarket") == true && PlayerPrefs.GetInt(KEY_RATED, 0) == 0)
+            if (IAPHelper.getSDKSwitch("showMarket") == true && PlayerPrefs.GetInt(KEY_RATED, 0) == 0)
             {
                 GameObject.Find("RateCanvas").SendMessage("showRatePanel");
             }
@@ -158,7 +158,7 @@ public class ShopCanvasMap : MonoBehaviour
         seq.Append(popMask.transform.DOScale(0, 0));
         seq.AppendCallback(() =>
         {
-            if (IAPHelper.getSDKSwitch("showmarket") == true && PlayerPrefs.GetInt(KEY_RATED, 0) == 0)
+            if (IAPHelper.getSDKSwitch("showMarket") == true && PlayerPrefs.GetInt(KEY_RATED, 0) == 0)
             {
                 GameObject.Find("RateCanvas").SendMessage("showRatePanel");
             }

@@ -22,7 +22,7 @@ public class StoreBehaviour : MonoBehaviour {
     void CheckPurchaseInfo() {
         // 检查下商城中解锁了多少关内容
         for (int i = 0; i < 5; i++){
-            Transform child = storeBg.transform.GetChild(i+2);
+            Transform child = storeBg.transform.GetChild(i);
             if(IAPHelper.Helper.HasPurchasedProduct(""+(i+2))){
                 child.GetChild(0).gameObject.SetActive(false);
                 child.GetChild(1).localScale = new Vector3(1, 1, 1);

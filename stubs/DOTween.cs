@@ -31,15 +31,17 @@ namespace DG.Tweening
         {
             if (killed) return true;
             elapsed += dt;
-            while (loops != 1 && duration > 0 && elapsed >= duration)
+            const float epsilon = 1e-4f;
+            while (loops != 1 && duration > 0 && elapsed >= duration - epsilon)
             {
                 if (!Goto(duration)) return true;
                 elapsed -= duration;
                 if (loops > 0) loops--;
                 Rewind();
             }
-            if (!Goto(Math.Min(elapsed, duration))) return true;
-            if (elapsed < duration) return false;
+            bool done = elapsed >= duration - epsilon;
+            if (!Goto(done ? duration : elapsed)) return true;
+            if (!done) return false;
             if (onComplete != null) Engine.Guard(() => onComplete());
             return true;
         }
