@@ -15,9 +15,10 @@ public static partial class Host
         Engine.AddScene("ThemeScene", ThemeScene);
         Engine.AddScene("SettingScene", SettingScene);
         Engine.AddScene("MapScene", MapScene);
-        Engine.AddScene("GameScene", Common);
+        Engine.AddScene("GameScene", GameScene);
         Engine.AddScene("DiyScene", Common);
         AddMapPrefabs();
+        AddGamePrefabs();
     }
 
     /// <summary>A new object under parent at local x, y, with the given components.</summary>

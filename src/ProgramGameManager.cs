@@ -48,8 +48,8 @@ public class ProgramGameManager
         }
 
 
-        EarnStar(starCount - maps[curMap]);
-        newStarCount += (starCount - maps[curMap]);
+        EarnStar(Math.Max(starCount - maps[curMap], 0));
+        newStarCount += Math.Max(starCount - maps[curMap], 0);
         // 魔性的操作合成ifelse
         maps[curMap] = (maps[curMap] < starCount) ? starCount : maps[curMap];
         string mapsInfoStr =  StringSerializationAPI.Serialize(typeof(Dictionary<string,int>), maps);

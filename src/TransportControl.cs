@@ -286,7 +286,7 @@ public class TransportControl : MonoBehaviour
 			for (int l = 1; l <= roads.transform.childCount; l++)
 			{
 				GameObject gameObject4 = GameObject.Find("road_" + preNode.x + "_" + (preNode.y + l));
-				if (preNode.x == endNode.x && preNode.y + l == endNode.y - 1)
+				if (preNode.x == endNode.x && preNode.y + l == endNode.y)
 				{
 					isEndGrid = true;
 					result = new Vector2Int(endNode.x, endNode.y - 1);
