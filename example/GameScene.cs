@@ -151,4 +151,12 @@ public static partial class Host
         win.homeBtn = Faded("homeBtn", win.gameObject, 0, -5);
         win.nextBtn = Faded("nextBtn", win.gameObject, 3, -5);
     }
+
+    /// <summary>The garage: its controller and the current theme's vehicle.</summary>
+    static void DiyScene()
+    {
+        Common();
+        var diy = New<DiyControl>("DiyControl");
+        diy.transportDB = Vehicle(ProgramGameManager.GetInstance().curSceneType, diy.gameObject);
+    }
 }

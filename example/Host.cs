@@ -82,7 +82,10 @@ public static partial class Host
         if (image != null) s += $" sprite={image.sprite?.name} colour={image.color}";
         if (g.GetComponent<Text>() is Text text) s += $" text=\"{text.text}\"";
         if (g.GetComponent<UnityArmatureComponent>() is UnityArmatureComponent a)
+        {
             s += $" animation={a.animation.lastAnimationName}{(a.animation.isPlaying ? " (playing)" : "")}";
+            if (a.armature.slots.Count > 0) s += " parts=" + string.Join(",", a.armature.slots.Select(p => p.skinSlotData.displays[p.displayIndex].name));
+        }
         Console.WriteLine(s);
     }
 }

@@ -16,7 +16,7 @@ public static partial class Host
         Engine.AddScene("SettingScene", SettingScene);
         Engine.AddScene("MapScene", MapScene);
         Engine.AddScene("GameScene", GameScene);
-        Engine.AddScene("DiyScene", Common);
+        Engine.AddScene("DiyScene", DiyScene);
         AddMapPrefabs();
         AddGamePrefabs();
     }

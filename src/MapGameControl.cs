@@ -187,6 +187,7 @@ public class MapGameControl : MonoBehaviour
                 curTransportation.transform.localPosition = new Vector3(originPos.x + gridWidth * road.x, originPos.y - gridHeight * road.y);
                 // 起点wait动画播放
                 curTransportation.transform.GetChild(0).GetComponent<DragonBones.UnityArmatureComponent>().armature.animation.Play("wait", -1, true);
+                DressupUtility.DressupAfterPlay(curTransportation.transform.GetChild(0).GetComponent<DragonBones.UnityArmatureComponent>().armature);
             } else if( road.propType == Road.PropType.end)
             {
                 GameObject treasureChest = (GameObject)Instantiate(treasureChestPrefab);
