@@ -38,6 +38,18 @@ public class IAPHelperTests : GameTest
     }
 
     [Fact]
+    public void PurchasesAndRatingReloadThemeOnesMap()
+    {
+        ProgramGameManager.GetInstance().curSceneType = 1;
+        StartAt("MapScene");
+        FromAndroid("BuyProductCallback", "2");
+        Do("wait 0.1");
+        FromAndroid("rattingSucc");
+        Do("wait 0.1");
+        Assert.Equal(3, Regex.Matches(output.ToString(), @"\[scene\] MapScene").Count);
+    }
+
+    [Fact]
     public void VideoTypesOneAndTwoOpenAMapForOnePlay()
     {
         IAPHelper.videoType = 2;
