@@ -37,10 +37,7 @@ public static partial class Host
         }
 
         var shop = New<ShopCanvasMap>("shopCanvas", null, typeof(AudioSource));
-        shop.popMask = Obj("popMask", shop.gameObject, 0, 0, typeof(Image));
-        shop.panel1 = Obj("panel1", shop.gameObject);
-        shop.panel2 = Obj("panel2", shop.gameObject);
-        shop.panel3 = Obj("panel3", shop.gameObject);
+        (shop.popMask, shop.panel1, shop.panel2, shop.panel3) = ShopPanels(shop.gameObject);
 
         var rate = New<RateCanvas>("RateCanvas");
         (rate.rattingPanel, rate.rattingBg, rate.rattingSale) = RatePanel(rate.gameObject);

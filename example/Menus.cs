@@ -25,10 +25,7 @@ public static partial class Host
         theme.noAdsText = New<Text>("noAdsText");
 
         var shop = New<StageShopCanvas>("shopCanvas", null, typeof(AudioSource));
-        shop.popMask = Obj("popMask", shop.gameObject, 0, 0, typeof(Image));
-        shop.panel1 = Obj("panel1", shop.gameObject);
-        shop.panel2 = Obj("panel2", shop.gameObject);
-        shop.panel3 = Obj("panel3", shop.gameObject);
+        (shop.popMask, shop.panel1, shop.panel2, shop.panel3) = ShopPanels(shop.gameObject);
         shop.changeablePic = Obj("changeablePic", shop.panel3, 0, 0, typeof(Image));
 
         var parent = New<ParentConfirm>("ParentConfirmCanvas");

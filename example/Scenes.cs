@@ -41,6 +41,10 @@ public static partial class Host
         return (panel, bg, Obj("rattingSale", bg));
     }
 
+    /// <summary>A shop canvas's dimming mask and its three panels.</summary>
+    static (GameObject, GameObject, GameObject, GameObject) ShopPanels(GameObject canvas) =>
+        (Obj("popMask", canvas, 0, 0, typeof(Image)), Obj("panel1", canvas), Obj("panel2", canvas), Obj("panel3", canvas));
+
     /// <summary>An object showing a blank sprite of w x h pixels.</summary>
     static GameObject Picture(string name, GameObject parent = null, float x = 0, float y = 0, int w = 100, int h = 100)
     {
