@@ -206,9 +206,16 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
-    public void ABonusLevelHasTheStepsOfMapStep()
+    public void EveryBonusLevelHasItsTipAndTheStepsOfMapStep()
     {
-        Load("m1_21");
-        Assert.Equal(8, Find("BarBg").transform.childCount);
+        var steps = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, int>>(Resources.Load("Scenes/GameScene/mapStep").ToString());
+        for (int theme = 1; theme <= 6; theme++)
+            for (int n = 21; n <= 30; n++)
+            {
+                Load("m" + theme + "_" + n);
+                Assert.Equal(steps["m" + theme + "_" + n], Find("BarBg").transform.childCount);
+                Assert.Equal("tip_m" + theme + "_" + n, Find<SpriteRenderer>("tipImage").sprite.name);
+                Assert.Contains(Engine.Walk(true), g => g.name.StartsWith("Chest_"));
+            }
     }
 }
