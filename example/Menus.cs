@@ -69,7 +69,7 @@ public static partial class Host
         pop.payTick = Obj("payTick", pop.popBg, 0, -2);
 
         var gift = New<GiftCanvas>("giftCodeCanvas");
-        gift.panel = Obj("panel", gift.gameObject, 0, 0, typeof(Image), typeof(SpriteRenderer));
+        gift.panel = Obj("panel", gift.gameObject, 0, 0, typeof(Image));
         gift.bg = Obj("giftBg", gift.panel);
         var input = New<InputField>("giftCode", gift.bg);
         input.textComponent = gift.text = New<Text>("text", input.gameObject);

@@ -84,7 +84,7 @@ public class Configs {
 
     public static void setLanguage(SystemLanguage lang) {
         Debug.Log("set to language :" + lang.ToString());
-        string suffix = LanguageSuffixDic[ lang.ToString()];
+        LanguageSuffixDic.TryGetValue(lang.ToString(), out string suffix);
         if(LanguageSupported.Contains(suffix)) {
             currentLanguage = (int)lang;
             languageSuffix = suffix;

@@ -27,7 +27,7 @@ public class GiftCanvas : MonoBehaviour {
             .OnComplete(() => aboutPanel.SetActive(false));
         var seq = DOTween.Sequence();
         seq.Append(bg.transform.DOScale(0, 0));
-        seq.Append(panel.GetComponent<SpriteRenderer>().DOFade(0, 0));
+        seq.Append(panel.GetComponent<Image>().DOFade(0, 0));
         seq.Append(panel.transform.DOScale(0, 0));
 
         version.text = "当前版本： " + IAPHelper.getChannelAndVersion();
@@ -66,6 +66,7 @@ public class GiftCanvas : MonoBehaviour {
             rattingSale.transform.DOScale(0, 0);
         }
         rattingPanel.SetActive(true);
+        rattingBg.transform.DOKill();
         rattingBg.transform.DOScale(1, 0.5f);
     }
     public void closeRatePanel(bool isAnim = true) {

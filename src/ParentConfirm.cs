@@ -90,7 +90,9 @@ public class ParentConfirm : MonoBehaviour {
                 answerBtn.text = "" + result;
             }
             else {
-                answerBtn.text = ""+UnityEngine.Random.Range(0, 1000);
+                do {
+                    answerBtn.text = ""+UnityEngine.Random.Range(0, 1000);
+                } while (answerBtn.text == "" + result);
             }
         }
 
@@ -102,8 +104,10 @@ public class ParentConfirm : MonoBehaviour {
 
 
     public void hideParentConfirm(float time = 0.2f) {
-        this.closePopup.Play();
-        
+        if (time != 0f) {
+            this.closePopup.Play();
+        }
+
         if (time != 0f && !isCloseClick) {
         // closeDidClick过来的不显示
             Sequence answerResult = DOTween.Sequence();

@@ -58,6 +58,7 @@ public class RateCanvas : MonoBehaviour
         }
 
         rattingPanel.SetActive(true);
+        rattingBg.transform.DOKill();
         rattingBg.transform.DOScale(1, 0.5f);
     }
 

@@ -22,6 +22,7 @@ public class rateCanvasInTheme : MonoBehaviour {
             rattingSale.transform.DOScale(0, 0);
         }
         rattingPanel.SetActive(true);
+        rattingBg.transform.DOKill();
         rattingBg.transform.DOScale(1, 0.5f);
     }
 

@@ -21,6 +21,7 @@ public class SettingTests : GameTest
     [Fact]
     public void GiftCodesAreSentAndRefused()
     {
+        Assert.Equal(0, Scale("panel"));
         Do("send SettingControl restoreClick", "wait 0.5");
         Assert.Equal(1, Scale("giftBg"));
         Do("send giftCodeCanvas confirmInput", "send giftCode SetTextWithoutNotify CODE42", "send giftCodeCanvas confirmInput");

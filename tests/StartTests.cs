@@ -58,6 +58,9 @@ public class StartTests : GameTest
         Configs.languageSuffix = "";
         Configs.readLanguage();
         Assert.Equal("fr", Configs.languageSuffix);
+        PlayerPrefs.SetInt(Configs.KEY_LANGUAGE, 99);
+        Configs.readLanguage();
+        Assert.Equal("cn", Configs.languageSuffix);
     }
 
     [Fact]
