@@ -93,10 +93,10 @@ public class TransportControl : MonoBehaviour
 		transDirection = new Vector2Int(1, 0);
 		transportDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("go", -1, true);
 		mouseDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("go", -1, false);
-		originPos = base.transform.position;
-		Vector2Int vector2Int = new Vector2Int(int.Parse(base.name.Split('_')[1]), int.Parse(base.name.Split('_')[2]));
-		preNode = new Vector2Int(vector2Int.x + 1, vector2Int.y);
-		startNode = vector2Int;
+		originPos = transform.position;
+		Vector2Int transportNode = new Vector2Int(int.Parse(name.Split('_')[1]), int.Parse(name.Split('_')[2]));
+		preNode = new Vector2Int(transportNode.x + 1, transportNode.y);
+		startNode = transportNode;
 		endNode = new Vector2Int(int.Parse(chest.name.Split('_')[1]), int.Parse(chest.name.Split('_')[2]));
 		GoNextNode();
 	}
@@ -109,35 +109,34 @@ public class TransportControl : MonoBehaviour
 		}
 		Vector2Int nextNode = GetNextNode();
 		Debug.Log("Next Node : " + nextNode);
-		Vector3 position = base.transform.position;
-		GameObject gameObject = GameObject.Find("road_" + nextNode.x + "_" + nextNode.y);
+		GameObject nextRoad = GameObject.Find("road_" + nextNode.x + "_" + nextNode.y);
 		if (nextNode.Equals(preNode) && !isEndGrid && !isStartGrid)
 		{
 			GameOver();
 			return;
 		}
-		base.transform.DOMove(gameObject.transform.position, Vector3.Distance(position, gameObject.transform.position) / transportSpeed).SetEase(Ease.Linear).OnComplete(delegate
+		transform.DOMove(nextRoad.transform.position, Vector3.Distance(transform.position, nextRoad.transform.position) / transportSpeed).SetEase(Ease.Linear).OnComplete(delegate
 		{
 			isStartGrid = false;
 			preNode = nextNode;
-			GameObject gameObject2 = GameObject.Find("Bar" + (stepCount + 1));
+			GameObject bar = GameObject.Find("Bar" + (stepCount + 1));
 			if (isEndGrid)
 			{
-				base.transform.DOMove(chest.transform.position, 1.3f).OnComplete(delegate
+				transform.DOMove(chest.transform.position, 1.3f).OnComplete(delegate
 				{
 					isFinished = true;
 					transportDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("wait", -1, true);
 					CompleteGame();
 				});
 			}
-			else if (gameObject2 != null && gameObject2.transform.childCount > 0)
+			else if (bar != null && bar.transform.childCount > 0)
 			{
-				string text = gameObject2.transform.GetChild(0).name.Split('_')[0];
-				if (CommandIsSuccessed(text, nextNode))
+				string command = bar.transform.GetChild(0).name.Split('_')[0];
+				if (CommandIsSuccessed(command, nextNode))
 				{
 					gameUI.SendMessage("RunCommand", stepCount + 1);
 					stepCount++;
-					TurnTransport(text);
+					TurnTransport(command);
 					GoNextNode();
 				}
 				else
@@ -205,7 +204,7 @@ public class TransportControl : MonoBehaviour
 		{
 			transportEulerAngles = 0f;
 		}
-		base.transform.DORotate(new Vector3(0f, 0f, transportEulerAngles), 0.3f).SetEase(Ease.Linear);
+		transform.DORotate(new Vector3(0f, 0f, transportEulerAngles), 0.3f).SetEase(Ease.Linear);
 	}
 
 	private Vector2Int GetNextNode()
@@ -216,19 +215,19 @@ public class TransportControl : MonoBehaviour
 		{
 			for (int i = 1; i <= roads.transform.childCount; i++)
 			{
-				GameObject gameObject = GameObject.Find("road_" + (preNode.x + i) + "_" + preNode.y);
+				GameObject road = GameObject.Find("road_" + (preNode.x + i) + "_" + preNode.y);
 				if (preNode.x + i == endNode.x && preNode.y == endNode.y)
 				{
 					isEndGrid = true;
 					result = new Vector2Int(endNode.x - 1, endNode.y);
 					break;
 				}
-				if (gameObject == null)
+				if (road == null)
 				{
 					result = new Vector2Int(preNode.x + i - 1, preNode.y);
 					break;
 				}
-				if (!gameObject.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
+				if (!road.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
 				{
 					result = new Vector2Int(preNode.x + i, preNode.y);
 					break;
@@ -237,69 +236,69 @@ public class TransportControl : MonoBehaviour
 		}
 		else if (transDirection.x == -1)
 		{
-			for (int j = 1; j <= roads.transform.childCount; j++)
+			for (int i = 1; i <= roads.transform.childCount; i++)
 			{
-				GameObject gameObject2 = GameObject.Find("road_" + (preNode.x - j) + "_" + preNode.y);
-				if (preNode.x - j == endNode.x && preNode.y == endNode.y)
+				GameObject road = GameObject.Find("road_" + (preNode.x - i) + "_" + preNode.y);
+				if (preNode.x - i == endNode.x && preNode.y == endNode.y)
 				{
 					isEndGrid = true;
 					result = new Vector2Int(endNode.x + 1, endNode.y);
 					break;
 				}
-				if (gameObject2 == null)
+				if (road == null)
 				{
-					result = new Vector2Int(preNode.x - j + 1, preNode.y);
+					result = new Vector2Int(preNode.x - i + 1, preNode.y);
 					break;
 				}
-				if (!gameObject2.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
+				if (!road.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
 				{
-					result = new Vector2Int(preNode.x - j, preNode.y);
+					result = new Vector2Int(preNode.x - i, preNode.y);
 					break;
 				}
 			}
 		}
 		else if (transDirection.y == 1)
 		{
-			for (int k = 1; k <= roads.transform.childCount; k++)
+			for (int i = 1; i <= roads.transform.childCount; i++)
 			{
-				GameObject gameObject3 = GameObject.Find("road_" + preNode.x + "_" + (preNode.y - k));
-				if (preNode.x == endNode.x && preNode.y - k == endNode.y)
+				GameObject road = GameObject.Find("road_" + preNode.x + "_" + (preNode.y - i));
+				if (preNode.x == endNode.x && preNode.y - i == endNode.y)
 				{
 					isEndGrid = true;
 					result = new Vector2Int(endNode.x, endNode.y + 1);
 					break;
 				}
-				if (gameObject3 == null)
+				if (road == null)
 				{
-					result = new Vector2Int(preNode.x, preNode.y - k + 1);
+					result = new Vector2Int(preNode.x, preNode.y - i + 1);
 					break;
 				}
-				if (!gameObject3.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
+				if (!road.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
 				{
-					result = new Vector2Int(preNode.x, preNode.y - k);
+					result = new Vector2Int(preNode.x, preNode.y - i);
 					break;
 				}
 			}
 		}
 		else if (transDirection.y == -1)
 		{
-			for (int l = 1; l <= roads.transform.childCount; l++)
+			for (int i = 1; i <= roads.transform.childCount; i++)
 			{
-				GameObject gameObject4 = GameObject.Find("road_" + preNode.x + "_" + (preNode.y + l));
-				if (preNode.x == endNode.x && preNode.y + l == endNode.y)
+				GameObject road = GameObject.Find("road_" + preNode.x + "_" + (preNode.y + i));
+				if (preNode.x == endNode.x && preNode.y + i == endNode.y)
 				{
 					isEndGrid = true;
 					result = new Vector2Int(endNode.x, endNode.y - 1);
 					break;
 				}
-				if (gameObject4 == null)
+				if (road == null)
 				{
-					result = new Vector2Int(preNode.x, preNode.y + l - 1);
+					result = new Vector2Int(preNode.x, preNode.y + i - 1);
 					break;
 				}
-				if (!gameObject4.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
+				if (!road.GetComponent<SpriteRenderer>().sprite.name.Contains("road1"))
 				{
-					result = new Vector2Int(preNode.x, preNode.y + l);
+					result = new Vector2Int(preNode.x, preNode.y + i);
 					break;
 				}
 			}
@@ -376,32 +375,32 @@ public class TransportControl : MonoBehaviour
 	{
 		if (collision.name.Contains("portal_in"))
 		{
-			collision.gameObject.GetComponent<AudioSource>().Play();
+			collision.GetComponent<AudioSource>().Play();
 			isInPortal = true;
 			isFromPortalIn = true;
 			string portalIdx = collision.name.Split('_')[2];
 			GameObject portalOut = GameObject.Find("portal_out_" + portalIdx);
-			base.transform.DOKill();
-			base.transform.DOMove(collision.gameObject.transform.parent.position, Vector3.Distance(base.transform.position, collision.gameObject.transform.parent.position) / transportSpeed).SetEase(Ease.Linear).OnComplete(delegate
+			transform.DOKill();
+			transform.DOMove(collision.transform.parent.position, Vector3.Distance(transform.position, collision.transform.parent.position) / transportSpeed).SetEase(Ease.Linear).OnComplete(delegate
 			{
-				base.transform.DORotate(new Vector3(0f, 0f, 360f), 0.3f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(4);
-				base.transform.DOScale(0f, 1.2f).OnComplete(delegate
+				transform.DORotate(new Vector3(0f, 0f, 360f), 0.3f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(4);
+				transform.DOScale(0f, 1.2f).OnComplete(delegate
 				{
-					base.transform.position = portalOut.transform.parent.position;
+					transform.position = portalOut.transform.parent.position;
 					portalOut.SendMessage("OpenDoor");
 					portalOut.GetComponent<AudioSource>().Play();
-					base.transform.DOScale(0f, 0.3f).OnComplete(delegate
+					transform.DOScale(0f, 0.3f).OnComplete(delegate
 					{
-						base.transform.DORotate(new Vector3(0f, 0f, 360f), 0.3f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(3)
+						transform.DORotate(new Vector3(0f, 0f, 360f), 0.3f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(3)
 							.OnComplete(delegate
 							{
-								base.transform.DORotate(new Vector3(0f, 0f, transportEulerAngles), 0.3f).SetEase(Ease.Linear);
+								transform.DORotate(new Vector3(0f, 0f, transportEulerAngles), 0.3f).SetEase(Ease.Linear);
 							});
-						base.transform.DOScale(1f, 1.2f).OnComplete(delegate
+						transform.DOScale(1f, 1.2f).OnComplete(delegate
 						{
 							isInPortal = false;
-							string[] array = portalOut.transform.parent.name.Split('_');
-							preNode = new Vector2Int(int.Parse(array[1]), int.Parse(array[2]));
+							string[] portalOutName = portalOut.transform.parent.name.Split('_');
+							preNode = new Vector2Int(int.Parse(portalOutName[1]), int.Parse(portalOutName[2]));
 							GoNextNode();
 						});
 					});
@@ -417,13 +416,13 @@ public class TransportControl : MonoBehaviour
 		}
 		else if (collision.name.Contains("switch"))
 		{
-			collision.gameObject.GetComponent<AudioSource>().Play();
-			collision.gameObject.transform.GetChild(0).localScale = new Vector3(1f, 1f);
+			collision.GetComponent<AudioSource>().Play();
+			collision.transform.GetChild(0).localScale = new Vector3(1f, 1f);
 			GameObject.Find("organ_" + collision.name.Split('_')[1]).GetComponent<OrganBehaviour>().OpenOrgan();
 		}
 		else if (collision.name.Contains("organ"))
 		{
-			if (!collision.gameObject.GetComponent<OrganBehaviour>().isOrganOpen)
+			if (!collision.GetComponent<OrganBehaviour>().isOrganOpen)
 			{
 				GameOver();
 			}
@@ -489,14 +488,14 @@ public class TransportControl : MonoBehaviour
 		transportDB.GetComponent<AudioSource>().Stop();
 		GetComponent<AudioSource>().Play();
 		isGameOver = true;
-		base.transform.DOKill();
+		transform.DOKill();
 		transportDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("crash", 1, true);
 		mouseDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("crash", 1, false);
-		base.transform.DOScale(1f, 3f).OnComplete(delegate
+		transform.DOScale(1f, 3f).OnComplete(delegate
 		{
 			touchControl.SetActive(false);
-			base.transform.position = originPos;
-			base.transform.eulerAngles = Vector3.zero;
+			transform.position = originPos;
+			transform.eulerAngles = Vector3.zero;
 			transportEulerAngles = 0f;
 			transportDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("wait", -1, true);
 			mouseDB.GetComponent<UnityArmatureComponent>().armature.animation.Play("wait", -1, false);

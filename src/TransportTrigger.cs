@@ -12,11 +12,11 @@ public class TransportTrigger : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D collision)
 	{
-		base.transform.parent.gameObject.SendMessage("TransportTrigger", collision.gameObject);
+		transform.parent.gameObject.SendMessage("TransportTrigger", collision.gameObject);
 	}
 
 	private void OnTriggerExit2D(Collider2D collision)
 	{
-		base.transform.parent.gameObject.SendMessage("TransportTriggerOut", collision.gameObject);
+		transform.parent.gameObject.SendMessage("TransportTriggerOut", collision.gameObject);
 	}
 }

@@ -41,41 +41,40 @@ public class WinBehaviour : MonoBehaviour
 
 	private void ShowWinBoard(int starCount)
 	{
-		GameUI.SetActive(value: false);
+		GameUI.SetActive(false);
 		IAPHelper.showChapingVideo3();
 		GetComponent<AudioSource>().Play();
-		int num = ProgramGameManager.GetInstance().GetStarCountWithCurTheme();
-		if (num > 60)
+		int themeStarCount = ProgramGameManager.GetInstance().GetStarCountWithCurTheme();
+		if (themeStarCount > 60)
 		{
-			num = 60;
+			themeStarCount = 60;
 		}
-		int num2 = num / 6 + 20;
-		int num3 = int.Parse(ProgramGameManager.GetInstance().curMap.Split('_')[1]);
-		Debug.Log("Unlock Idx ---> " + num2 + " --- Cur Map Idx ---> " + num3);
-		if (num3 >= num2 || ProgramGameManager.GetInstance().curMap.Contains("30") || (ProgramGameManager.GetInstance().curMap.Contains("20") && !IAPHelper.Helper.HasPurchased()))
+		int unlockIdx = themeStarCount / 6 + 20;
+		int curMapIdx = int.Parse(ProgramGameManager.GetInstance().curMap.Split('_')[1]);
+		Debug.Log("Unlock Idx ---> " + unlockIdx + " --- Cur Map Idx ---> " + curMapIdx);
+		if (curMapIdx >= unlockIdx || ProgramGameManager.GetInstance().curMap.Contains("30") || (ProgramGameManager.GetInstance().curMap.Contains("20") && !IAPHelper.Helper.HasPurchased()))
 		{
-			nextBtn.SetActive(value: false);
+			nextBtn.SetActive(false);
 		}
 		if (IAPHelper.watchVideoUnlock)
 		{
 			IAPHelper.watchVideoUnlock = false;
-			nextBtn.SetActive(value: false);
-			retreBtn.SetActive(value: false);
+			nextBtn.SetActive(false);
+			retreBtn.SetActive(false);
 		}
-		int num4 = int.Parse(ProgramGameManager.GetInstance().curMap.Split('_')[1]);
-		if (!IAPHelper.Helper.HasPurchasedProduct("1") && ProgramGameManager.GetInstance().curSceneType == 1 && num4 >= 10)
+		if (!IAPHelper.Helper.HasPurchasedProduct("1") && ProgramGameManager.GetInstance().curSceneType == 1 && curMapIdx >= 10)
 		{
-			nextBtn.SetActive(value: false);
+			nextBtn.SetActive(false);
 		}
 		GameObject chest = GameObject.Find("Chest");
 		chest.GetComponent<UnityArmatureComponent>().sortingOrder = 910;
-		base.transform.localScale = new Vector3(1f, 1f);
+		transform.localScale = new Vector3(1f, 1f);
 		Sequence sequence = DOTween.Sequence();
 		sequence.Append(chest.transform.DOLocalMoveY(chest.transform.localPosition.y + 2f, 0.7f));
 		sequence.AppendInterval(0.3f);
 		sequence.AppendCallback(delegate
 		{
-			chest.transform.SetParent(base.transform);
+			chest.transform.SetParent(transform);
 			chest.transform.DOScale(1f, 0.6f);
 			GetComponent<SpriteRenderer>().DOFade(0.7f, 0.6f);
 		});
@@ -100,20 +99,20 @@ public class WinBehaviour : MonoBehaviour
 			for (int i = 0; i < starCount; i++)
 			{
 				Transform star = GameObject.Find("star" + (i + 1)).transform.Find("star");
-				Sequence sequence2 = DOTween.Sequence();
-				sequence2.AppendInterval(0.4f * i);
-				sequence2.AppendCallback(delegate
+				Sequence starSequence = DOTween.Sequence();
+				starSequence.AppendInterval(0.4f * i);
+				starSequence.AppendCallback(delegate
 				{
 					star.parent.GetComponent<AudioSource>().Play();
 				});
-				sequence2.Append(star.DOScale(1.6f, 0.2f));
-				sequence2.Append(star.DOScale(0.7f, 0.2f));
-				sequence2.Append(star.DOScale(0.9f, 0.2f));
+				starSequence.Append(star.DOScale(1.6f, 0.2f));
+				starSequence.Append(star.DOScale(0.7f, 0.2f));
+				starSequence.Append(star.DOScale(0.9f, 0.2f));
 				if (i == starCount - 1)
 				{
-					sequence2.OnComplete(delegate
+					starSequence.OnComplete(delegate
 					{
-						touchControl.SetActive(value: false);
+						touchControl.SetActive(false);
 					});
 				}
 			}
