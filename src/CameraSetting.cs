@@ -10,7 +10,6 @@ public class CameraSetting : MonoBehaviour
     {
         Debug.Log("screenHeight = " + Screen.height + " screenWidth = " + Screen.width);
         if(type == 0) {
-            float screenHeight = Screen.height;
             float ratio = Screen.width * 1.0f / Screen.height;
             float cameraSize = (devWidth / ( 2 * ratio)) / 100;
             Debug.Log("new orthographicSize = " + cameraSize);

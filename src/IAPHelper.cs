@@ -231,14 +231,14 @@ public class IAPHelper : MonoBehaviour
         return currentActivity.Call<bool>("isShowNoAds");
     }
 
-	public static float getPayAmout() {
+	public static float getPayAmount() {
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         
         return currentActivity.Call<float>("getPayAmount");
     }
 
-	public static float getNoAdsAmout() {
+	public static float getNoAdsAmount() {
         AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         

@@ -58,17 +58,15 @@ public class MapControl : MonoBehaviour
 
     void GetMapsInfo()
     {
-        Dictionary<string, int> scoreAndSceneIndexDic = ProgramGameManager.GetInstance().LoadAllMapsInfo();
-        foreach (KeyValuePair<string, int> kide in scoreAndSceneIndexDic)
+        Dictionary<string, int> maps = ProgramGameManager.GetInstance().LoadAllMapsInfo();
+        foreach (KeyValuePair<string, int> map in maps)
         {
-            string key = kide.Key;
-            int sceneIndex = kide.Value;
             // A key "x_5" gives level 5, sprite "5_pass" and node "Level_5"; the value goes to
             // SetMapStar as the star count.
-            int levelIndex = int.Parse(key.Split('_')[1]);
+            int levelIndex = int.Parse(map.Key.Split('_')[1]);
             GameObject curMapObj = GameObject.Find("Level_" + levelIndex);
             curMapObj.GetComponent<SpriteRenderer>().sprite = atlasSprites[levelIndex + "_pass"] as Sprite;
-            curMapObj.SendMessage("SetMapStar", sceneIndex);
+            curMapObj.SendMessage("SetMapStar", map.Value);
         }
     }
 

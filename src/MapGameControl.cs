@@ -21,10 +21,10 @@ public class MapGameControl : MonoBehaviour
     void Start()
     {
         // 加载背景音乐
-        AudioSource backgourndMusic = GetComponent<AudioSource>();
+        AudioSource backgroundMusic = GetComponent<AudioSource>();
         AudioClip bgm = Resources.Load<AudioClip>("Scenes/GameScene/Audios/bgm_s0" + ProgramGameManager.GetInstance().curSceneType);
-        backgourndMusic.clip = bgm;
-        backgourndMusic.Play();
+        backgroundMusic.clip = bgm;
+        backgroundMusic.Play();
         // 加载背景图片
         if (ProgramGameManager.GetInstance().curSceneType != 5)
         {
@@ -56,11 +56,11 @@ public class MapGameControl : MonoBehaviour
     {
         if (ProgramGameManager.GetInstance().curSceneType == 4)
         {
-            GameObject decorate = (GameObject)Instantiate(Resources.Load("Scenes/GameScene/Prefabs/BgDecorates/bg_decorate_1"));
+            Instantiate(Resources.Load("Scenes/GameScene/Prefabs/BgDecorates/bg_decorate_1"));
         } else if (ProgramGameManager.GetInstance().curSceneType == 5)
         {
-            GameObject decorate = (GameObject)Instantiate(Resources.Load("Scenes/GameScene/Prefabs/BgDecorates/bg_decorate_2"));
-            GameObject decorate2 = (GameObject)Instantiate(Resources.Load("Scenes/GameScene/Prefabs/BgDecorates/bg_decorate_2"));
+            Instantiate(Resources.Load("Scenes/GameScene/Prefabs/BgDecorates/bg_decorate_2"));
+            Instantiate(Resources.Load("Scenes/GameScene/Prefabs/BgDecorates/bg_decorate_2"));
             Object[] prefabs = Resources.LoadAll("Scenes/GameScene/Prefabs/BgDecorates/Stars");
             foreach (Object p in prefabs)
             {

@@ -10,14 +10,14 @@ public class MapTouchEvents : EventTrigger
 {
     private Vector3 originPos;
     private Vector3 bgPos;
-    private float bgHalfHeight = 0;
+    private float bgHeight = 0;
 
 
     // Use this for initialization
     void Start()
     {
-        bgHalfHeight = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
-        this.transform.position = new Vector3(0, GetScreenHeight() / 2 - bgHalfHeight / 2);
+        bgHeight = gameObject.GetComponent<SpriteRenderer>().bounds.size.y;
+        this.transform.position = new Vector3(0, GetScreenHeight() / 2 - bgHeight / 2);
     }
 	
 	// Update is called once per frame
@@ -25,13 +25,13 @@ public class MapTouchEvents : EventTrigger
     {
         // With a 20-unit sprite and a 10-unit view the limits are +5 and -5; Start places the
         // sprite at -5.
-        if(bgHalfHeight / 2 - GetScreenHeight() / 2 <= transform.position.y)
+        if(bgHeight / 2 - GetScreenHeight() / 2 <= transform.position.y)
         {
-            transform.position = new Vector3(0,  bgHalfHeight / 2 - GetScreenHeight() / 2);
+            transform.position = new Vector3(0,  bgHeight / 2 - GetScreenHeight() / 2);
         }
-        else if(GetScreenHeight() / 2 - bgHalfHeight / 2 >= transform.position.y)
+        else if(GetScreenHeight() / 2 - bgHeight / 2 >= transform.position.y)
         {
-            transform.position = new Vector3(0, GetScreenHeight() / 2 - bgHalfHeight / 2);
+            transform.position = new Vector3(0, GetScreenHeight() / 2 - bgHeight / 2);
         }
     }
 

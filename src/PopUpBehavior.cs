@@ -8,7 +8,7 @@ public class PopUpBehavior : MonoBehaviour {
     public GameObject popMask;
     public GameObject popBg;
     public GameObject languageHint;
-    private System.Collections.Generic.Dictionary<string, Sprite> picDics = new System.Collections.Generic.Dictionary<string, Sprite>();
+    private Dictionary<string, Sprite> picDics = new Dictionary<string, Sprite>();
     public GameObject langTick;
     public GameObject payTick;
     private float[] tickPos = { 0, 3.66f };

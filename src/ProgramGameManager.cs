@@ -10,7 +10,7 @@ public class ProgramGameManager
     
     public string preMap;
 
-    private static ProgramGameManager _mamger = new ProgramGameManager();
+    private static ProgramGameManager _manager = new ProgramGameManager();
 
     private Dictionary<string, bool> componentLockInfo = new Dictionary<string, bool>();
 
@@ -21,7 +21,7 @@ public class ProgramGameManager
     static Dictionary<string,int> componentPrice = new Dictionary<string, int>();
 
     public static ProgramGameManager GetInstance() {
-        return _mamger;
+        return _manager;
     }
 
     public void Init() {

@@ -92,26 +92,26 @@ public class ScrollWheel : EventTrigger
                     IAPHelper.showChapingVideo1();
                     if (targetGameObject.GetComponent<ScrollItem>().isLocked()) {
                         Debug.Log("!!!! buy   "+objName);
-                        IAPHelper.selectedTheme = int.Parse(objName.Substring(5));
+                        IAPHelper.selectedTheme = sceneCode;
                         IAPHelper.videoType = 1;
 
                         //判断开关
                         parentCtrl.GetComponent<ParentConfirm>().showParentConfirm(() => {
-                            bool isVedeoNormalOpen = IAPHelper.getSDKSwitch("pay_estimate");
-                            bool isVedeoJiliOpen = IAPHelper.getSDKSwitch("incentive_ad_2");
+                            bool paySwitch = IAPHelper.getSDKSwitch("pay_estimate");
+                            bool jiliSwitch = IAPHelper.getSDKSwitch("incentive_ad_2");
                             bool hasAdsJiliPackage = IAPHelper.hasAdsJili("free");
                             bool isAdsPackage = IAPHelper.isAdsPackage();
-                            isVedeoJiliOpen = isVedeoJiliOpen && hasAdsJiliPackage && isAdsPackage;
-                            if (isVedeoJiliOpen && isVedeoNormalOpen) {
+                            jiliSwitch = jiliSwitch && hasAdsJiliPackage && isAdsPackage;
+                            if (jiliSwitch && paySwitch) {
                                 GameObject.Find("shopCanvas").SendMessage("showShopPanel1");
                             }
-                            else if (isVedeoJiliOpen && !isVedeoNormalOpen) {
+                            else if (jiliSwitch && !paySwitch) {
                                 GameObject.Find("shopCanvas").SendMessage("showShopPanel2");
                             }
-                            else if (!isVedeoJiliOpen && isVedeoNormalOpen) {
+                            else if (!jiliSwitch && paySwitch) {
                                 GameObject.Find("shopCanvas").SendMessage("showShopPanel3");
                             }
-                            else if (!isVedeoJiliOpen && !isVedeoNormalOpen) {
+                            else if (!jiliSwitch && !paySwitch) {
                                 IAPHelper.makeToastShort("即将开放，敬请期待");
                             }
                         });
@@ -124,8 +124,7 @@ public class ScrollWheel : EventTrigger
                             targetGameObject.GetComponent<AudioSource>().Play();
                             ProgramGameManager.GetInstance().curSceneType = sceneCode;
 
-                            GameObject gameControl = GameObject.Find("UI");
-                            gameControl.SendMessage("LoadScene", "MapScene");
+                            GameObject.Find("UI").SendMessage("LoadScene", "MapScene");
                         }
                     }
                 }
@@ -172,18 +171,18 @@ public class ScrollWheel : EventTrigger
     }
 
     private void resetWheelPos() {
-        var reminder = this.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.x % this.gapX;
-        if (reminder != 0) {
-            var fabsReminder = Mathf.Abs(reminder);
-            if (fabsReminder <= this.gapX / 2) {
+        var remainder = this.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition.x % this.gapX;
+        if (remainder != 0) {
+            var fabsRemainder = Mathf.Abs(remainder);
+            if (fabsRemainder <= this.gapX / 2) {
                 // 往左走
-                this.autoScrollLength = fabsReminder;
-                this.autoScrollDirection = reminder / fabsReminder * -1;
+                this.autoScrollLength = fabsRemainder;
+                this.autoScrollDirection = remainder / fabsRemainder * -1;
             }
             else {
                 // 往右走
-                this.autoScrollLength = this.gapX - fabsReminder;
-                this.autoScrollDirection = reminder / fabsReminder;
+                this.autoScrollLength = this.gapX - fabsRemainder;
+                this.autoScrollDirection = remainder / fabsRemainder;
             }
             this.isAutoScrolling = true;
         }

@@ -13,7 +13,7 @@ public class SettingBehavior : MonoBehaviour {
     public GameObject btnRatting;
     public GameObject btnContact;
     public GameObject popUp;
-    private System.Collections.Generic.Dictionary<string, Sprite> picDics = new System.Collections.Generic.Dictionary<string, Sprite>();
+    private Dictionary<string, Sprite> picDics = new Dictionary<string, Sprite>();
 
     void Start () {
 		Sprite[] ssArr = Resources.LoadAll<Sprite>(Constants.SCENE_PATH + "UI/Pics/UI");

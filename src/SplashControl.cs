@@ -31,6 +31,6 @@ public class SplashControl : MonoBehaviour {
         seq.Append(blackMask.GetComponent<SpriteRenderer>().DOFade(0f, 0.5f));
         seq.AppendInterval(0.8f);
         seq.Append(blackMask.GetComponent<SpriteRenderer>().DOFade(1f, 0.5f));
-        seq.AppendCallback(() => { GameObject.Find("UI").SendMessage("LoadScene", "OpenScene"); });
+        seq.AppendCallback(() => { GameObject.Find("UI").SendMessage("LoadScene", Constants.SCENE_ID_OPENSCENE); });
     }
 }

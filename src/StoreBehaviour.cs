@@ -38,7 +38,7 @@ public class StoreBehaviour : MonoBehaviour {
     }
 
     public void btnCloseStore() {
-        DG.Tweening.DOTween.KillAll();
+        DOTween.KillAll();
 
         Sequence animSequence = DOTween.Sequence();
         animSequence.Append(storeBg.transform.DOScale(1.2f, 0.1f));
@@ -118,8 +118,7 @@ public class StoreBehaviour : MonoBehaviour {
             return;
         }
 
-        GameObject gameControl = GameObject.Find ("UI");
-        gameControl.SendMessage ("ShowLoadingHub");
+        GameObject.Find ("UI").SendMessage ("ShowLoadingHub");
         IAPHelper.Helper.BuyAProduct("7", (bool successed) => {
             if (successed) {
                 ProgramGameManager.GetInstance().EarnStarByPurchase(300);
@@ -148,8 +147,7 @@ public class StoreBehaviour : MonoBehaviour {
             return;
         }
 
-        GameObject gameControl = GameObject.Find ("UI");
-        gameControl.SendMessage ("ShowLoadingHub");
+        GameObject.Find ("UI").SendMessage ("ShowLoadingHub");
         IAPHelper.Helper.BuyAProduct(""+sceneCode, (bool successed) => {
             if (successed) {
                 ProgramGameManager.GetInstance().EarnStarByPurchase(50);

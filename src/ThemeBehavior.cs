@@ -21,20 +21,19 @@ public class ThemeBehavior : MonoBehaviour {
     public void btnClick(int idx) {
         Debug.Log("ThemeBehaviour btnClick");
 
-        DG.Tweening.DOTween.KillAll();
+        DOTween.KillAll();
 
         ProgramGameManager.GetInstance().curSceneType = idx;
-        GameObject gameControl = GameObject.Find ("UI");
-        gameControl.SendMessage ("LoadScene", "MapScene");
+        GameObject.Find ("UI").SendMessage ("LoadScene", "MapScene");
     }
 
     public void refreshAdsHint() {
         if (IAPHelper.isShowAdsTip() &&
          IAPHelper.getSDKSwitch("removead")) {
-            var curAmout = IAPHelper.getPayAmout();
-            var tarAmout = IAPHelper.getNoAdsAmout();
-            if (curAmout < tarAmout) {
-                noAdsText.text = "累积消费 "+curAmout+"/"+tarAmout+" 元去广告";
+            var curAmount = IAPHelper.getPayAmount();
+            var tarAmount = IAPHelper.getNoAdsAmount();
+            if (curAmount < tarAmount) {
+                noAdsText.text = "累积消费 "+curAmount+"/"+tarAmount+" 元去广告";
             }
             else {
                 noAdsText.text = "";
