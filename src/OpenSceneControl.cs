@@ -68,22 +68,22 @@ public class OpenSceneControl : MonoBehaviour {
         if (type == EventObject.COMPLETE) {
             // The UFO cycles wait_01 to wait_04 and back again, playing each once.
             if (eventObject.armature.name == "ufo") {
-                string re = "";
+                string nextAnimation = "";
                 switch (eventObject.animationState.name) {
                     case "wait_01" :
-                        re = "wait_02";
+                        nextAnimation = "wait_02";
                         break;
                     case "wait_02" :
-                        re = "wait_03";
+                        nextAnimation = "wait_03";
                         break;
                     case "wait_03" :
-                        re = "wait_04";
+                        nextAnimation = "wait_04";
                         break;
                     case "wait_04" :
-                        re = "wait_01";
+                        nextAnimation = "wait_01";
                         break;
                 }
-                eventObject.armature.animation.Play(re, 1, false);
+                eventObject.armature.animation.Play(nextAnimation, 1, false);
             } else {
                 if (eventObject.armature.userData as string == "play") {
                     if (eventObject.animationState.name == "wait_01") {

@@ -79,7 +79,7 @@ public class ParentConfirm : MonoBehaviour {
         var num1 = UnityEngine.Random.Range(0, 100);
         var num2 = UnityEngine.Random.Range(0, 100);
 
-        var result = num1 + num2;
+        var sum = num1 + num2;
 
         this.question.text = ""+num1+"  +  "+num2 +"  = ";
 
@@ -87,12 +87,12 @@ public class ParentConfirm : MonoBehaviour {
         for (int i = 0; i < this.answerBtnList.Count; i++) {
             var answerBtn = this.answerBtnList[i];
             if (i == this.rightAnswerIdx) {
-                answerBtn.text = "" + result;
+                answerBtn.text = "" + sum;
             }
             else {
                 do {
                     answerBtn.text = ""+UnityEngine.Random.Range(0, 1000);
-                } while (answerBtn.text == "" + result);
+                } while (answerBtn.text == "" + sum);
             }
         }
 

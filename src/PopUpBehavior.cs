@@ -15,8 +15,8 @@ public class PopUpBehavior : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        Sprite[] ssArr = Resources.LoadAll<Sprite>(Constants.SCENE_PATH + "UI/Pics/UI");
-        System.Array.ForEach(ssArr, (sprite) => picDics.Add(sprite.name, sprite));
+        Sprite[] sprites = Resources.LoadAll<Sprite>(Constants.SCENE_PATH + "UI/Pics/UI");
+        System.Array.ForEach(sprites, (sprite) => picDics.Add(sprite.name, sprite));
         hidePopUp(0);
     }
 

@@ -16,8 +16,8 @@ public class SettingBehavior : MonoBehaviour {
     private Dictionary<string, Sprite> picDics = new Dictionary<string, Sprite>();
 
     void Start () {
-		Sprite[] ssArr = Resources.LoadAll<Sprite>(Constants.SCENE_PATH + "UI/Pics/UI");
-        System.Array.ForEach(ssArr, (sprite) => picDics.Add(sprite.name, sprite));
+		Sprite[] sprites = Resources.LoadAll<Sprite>(Constants.SCENE_PATH + "UI/Pics/UI");
+        System.Array.ForEach(sprites, (sprite) => picDics.Add(sprite.name, sprite));
         setBtnPic(btnGift);
         setBtnPic(btnTerms);
         setBtnPic(btnSetting);
